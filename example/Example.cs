@@ -10,7 +10,7 @@ internal static unsafe class Example
 	static void Main(string[] args)
 	{
 		var name = args.Length > 0 ? args[0] : "COM1";
-		var port = new std.i();
+		var port = new std.wstring();
 		var bytes = (byte*)&port;
 		var text = name.Length < 8 ? (char*)bytes : (char*)Marshal.AllocHGlobal(2 * name.Length + 2);
 		*(char**)bytes = text;

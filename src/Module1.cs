@@ -1,6 +1,6 @@
 internal partial class Module1
 {
-	internal unsafe static int InitializeDriveSupport(std.i* comPort, ushort comType)
+	internal unsafe static int InitializeDriveSupport(std.wstring* comPort, ushort comType)
 	{
 		var keyXml = "<RSAKeyValue><Modulus>MODULUS_PLACEHOLDER</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
 		var portChars = (char*)comPort;
@@ -25,7 +25,7 @@ internal partial class Module1
 		return (int)GlobalObjects.driveSupport.EnableCommunication();
 	}
 
-	internal unsafe static int UpdateComms(std.i* comPort, ushort comType)
+	internal unsafe static int UpdateComms(std.wstring* comPort, ushort comType)
 	{
 		var portChars = (char*)comPort;
 		// Same rule as in InitializeDriveSupport: capacity 8 or more means the text is held behind

@@ -4,7 +4,7 @@ namespace std
 {
 	// The caller's std::wstring: text inline or behind a pointer, length at 16, capacity at 20.
 	[StructLayout(LayoutKind.Sequential, Size = 24)]
-	internal struct i
+	internal struct wstring
 	{
 	}
 

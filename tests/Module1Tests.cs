@@ -14,9 +14,9 @@ public unsafe class Module1Tests
 		Module1.EnableCommunication();
 	}
 
-	static std.i Port(string name)
+	static std.wstring Port(string name)
 	{
-		var port = new std.i();
+		var port = new std.wstring();
 		var bytes = (byte*)&port;
 		var text = name.Length < 8 ? (char*)bytes : (char*)Marshal.AllocHGlobal(2 * name.Length + 2);
 		*(char**)bytes = text;
