@@ -18,7 +18,7 @@ internal static unsafe class Example
 		text[name.Length] = '\0';
 		*(uint*)(bytes + 16) = (uint)name.Length;
 		*(uint*)(bytes + 20) = (uint)Math.Max(name.Length, 7);
-		var setter = new std.k();
+		var setter = new std.function();
 		*(delegate* unmanaged<ushort, ushort, void>*)&setter = &SetParameterValue;
 		var id = 0;
 		var info = new DriveInfo();

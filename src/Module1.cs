@@ -125,7 +125,7 @@ internal partial class Module1
 		return GlobalObjects.driveSupport.GetProgress();
 	}
 
-	internal unsafe static int ReadParameterListFromDrive(int driveAddr, int drivePlatform, std.k* SetParameterValues)
+	internal unsafe static int ReadParameterListFromDrive(int driveAddr, int drivePlatform, std.function* SetParameterValues)
 	{
 		ushort[] indices = null;
 		ushort[] values = null;
@@ -144,7 +144,7 @@ internal partial class Module1
 			{
 				do
 				{
-					ci((std.r*)SetParameterValues, indices[position], values[position]);
+					InvokeFunction((std._Func_class*)SetParameterValues, indices[position], values[position]);
 					position++;
 				}
 				while (position < indices.Length);

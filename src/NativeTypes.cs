@@ -8,14 +8,14 @@ namespace std
 	{
 	}
 
-	// The caller's std::function<void(ushort, ushort)> (k) and its base (r): one native function pointer.
+	// The caller's std::function<void(ushort, ushort)> and its base _Func_class: one native function pointer.
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct r
+	internal struct _Func_class
 	{
 	}
 
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct k
+	internal struct function
 	{
 	}
 }
@@ -47,7 +47,7 @@ internal static class GlobalObjects
 
 internal partial class Module1
 {
-	internal unsafe static void ci(std.r* function, ushort index, ushort value)
+	internal unsafe static void InvokeFunction(std._Func_class* function, ushort index, ushort value)
 	{
 		(*(delegate* unmanaged<ushort, ushort, void>*)function)(index, value);
 	}

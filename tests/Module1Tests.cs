@@ -122,7 +122,7 @@ public unsafe class Module1Tests
 	[Fact]
 	public void ParameterListReachesTheCallersSetter()
 	{
-		var setter = new std.k();
+		var setter = new std.function();
 		*(delegate* unmanaged<ushort, ushort, void>*)&setter = &SetParameterValue;
 		received.Clear();
 		Module1.WriteSingleParameterToDrive(1, 103, 0, 9);
