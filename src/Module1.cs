@@ -129,7 +129,7 @@ internal partial class Module1
 	{
 		ushort[] indices = null;
 		ushort[] values = null;
-		var errCodeIndex = GlobalObjects.driveSupport.ReadParameterListFromDrive(driveAddr, drivePlatform, (DriveSupport.IProgressFeedback)null, ref indices, ref values);
+		var errCodeIndex = GlobalObjects.driveSupport.ReadParameterListFromDrive(driveAddr, drivePlatform, null, ref indices, ref values);
 		int result;
 		if (errCodeIndex != 0)
 		{
