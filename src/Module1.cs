@@ -188,10 +188,8 @@ internal partial class Module1
 			{
 				fields[3] = 0;
 			}
-			var boundary = readParameterValue.Boundary;
-			fields[4] = boundary;
-			var displaySymbol = readParameterValue.DisplaySymbol;
-			fields[5] = displaySymbol;
+			fields[4] = readParameterValue.Boundary;
+			fields[5] = readParameterValue.DisplaySymbol;
 			result = 0;
 		}
 		return result;
